@@ -94,7 +94,7 @@ namespace SharedUtilities
 
             string configFile = Path.Combine(GetAutomationTestsPath, @"Pcdlrn\EmailSettings.xml");
 
-            string[] fullName = testStatus.Split('\\', '.');
+            string[] fullName = testStatus.Split('\\', Path.DirectorySeparatorChar, '.');
             bool blnFromTestSetLevel = false;
 
             if (!File.Exists(configFile))

@@ -50,11 +50,19 @@ namespace SharedUtilities
 
       if (IsProcessOpen("PCDLRN"))
       {
-        Type appType = Type.GetTypeFromProgID("PCDLRN.Application");
+        Type appType = GetAppType(() => Type.GetTypeFromProgID("PCDLRN.Application"));
         pcdLrn = (Application)Activator.CreateInstance(appType);
       }
 
       return pcdLrn;
+    }
+
+    // The type of PC-DMIS's Application: the one that the setting ATPPcdmisAppType names (an assembly-qualified
+    // type name) when it is set, else the COM look-up.
+    private static Type GetAppType(Func<Type> comLookUp)
+    {
+      string appType = Environment.GetEnvironmentVariable("ATPPcdmisAppType");
+      return String.IsNullOrEmpty(appType) ? comLookUp() : Type.GetType(appType, true);
     }
 
     public static bool IsProcessOpen(string name)
@@ -305,7 +313,7 @@ namespace SharedUtilities
       }
       else
       {
-        Type appType = Type.GetTypeFromCLSID(new Guid("0BDDF1EE-D4B0-4E83-8512-C77CAE3FCB65"));
+        Type appType = GetAppType(() => Type.GetTypeFromCLSID(new Guid("0BDDF1EE-D4B0-4E83-8512-C77CAE3FCB65")));
         theApp = (Application)Activator.CreateInstance(appType);
       }
 
@@ -316,7 +324,7 @@ namespace SharedUtilities
       //2. PCDMIS not responsive and not ready yet
       if (theApp == null || !theApp.WaitUntilReady(30))
       {
-        Type appType = Type.GetTypeFromCLSID(new Guid("0BDDF1EE-D4B0-4E83-8512-C77CAE3FCB65"));
+        Type appType = GetAppType(() => Type.GetTypeFromCLSID(new Guid("0BDDF1EE-D4B0-4E83-8512-C77CAE3FCB65")));
         theApp = (Application)Activator.CreateInstance(appType);
       }
 
