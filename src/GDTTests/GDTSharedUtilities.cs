@@ -388,12 +388,13 @@ namespace GDTTests
         public static void CloseActivePartProgram()
         {
             app = SharedUtilities.SharedUtilitiesClass.GetPCDApp();
-            PartProgram prg = app.ActivePartProgram;
+            prg = app.ActivePartProgram;
             if (prg != null)
             {
                 prg.Close();
             }
             prg = null;
+            commands = null;
         }
 
         /// <summary>
@@ -726,7 +727,7 @@ namespace GDTTests
                 }
 
                 Method_Name = stackFrames[i].GetMethod().Name;
-                FinalString = string.Format("{0}->{1}\r\n", Method_Name, FinalString);
+                FinalString = string.Format("{0}->{1}", Method_Name, FinalString);
             }
             FormattedString = string.Format("{0}{1}", FormattedString, FinalString);
 

@@ -172,15 +172,15 @@ namespace SharedUtilities
                 {
                     if (varTestStatus == UnitTestOutcome.Failed)
                     {
-                        mail.Body = fullName[fullName.Length - 2] + " automated test set has FAILED." + Environment.NewLine + Environment.NewLine;
+                        mail.Body = fullName[fullName.Length - 3] + " automated test set has FAILED." + Environment.NewLine + Environment.NewLine;
                     }
                     else if (varTestStatus == UnitTestOutcome.Passed)
                     {
-                        mail.Body = fullName[fullName.Length - 2] + " automated test set has PASSED." + Environment.NewLine + Environment.NewLine;
+                        mail.Body = fullName[fullName.Length - 3] + " automated test set has PASSED." + Environment.NewLine + Environment.NewLine;
                     }
                     else
                     {
-                        mail.Body = fullName[fullName.Length - 2] + " automated test set result is UNDETERMINED." + Environment.NewLine + Environment.NewLine;
+                        mail.Body = fullName[fullName.Length - 3] + " automated test set result is UNDETERMINED." + Environment.NewLine + Environment.NewLine;
                     }
 
                     mail.Body += "This is an auto-generated message. Please do not reply to this e-mail.  In case of any queries please mail at automated-testing@mail.example";

@@ -31,6 +31,11 @@ namespace SharedUtilities
         public void restore()
         {
             File.Move(dllInterfacName, dllIppName);
+
+            if (File.Exists(dllInterfacName+@"save"))
+            {
+                File.Move(dllInterfacName+@"save", dllInterfacName);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SharedUtilities
 {
@@ -38,7 +39,8 @@ namespace SharedUtilities
 
     public void restore()
     {
-      Items.ForEach(r => this.RegistryInfo.write(r.Key, r.Value));
+      // The newest old value first, so that a key set twice ends at its first value.
+      Items.AsEnumerable().Reverse().ToList().ForEach(r => this.RegistryInfo.write(r.Key, r.Value));
     }
 
     //Added new HKCU read-write capbilities for DTS PR929642. 
@@ -54,7 +56,7 @@ namespace SharedUtilities
     //Added new HKCU read-write capbilities for DTS PR929642. 
     public void CurrentUserrestore()
     {
-      Items.ForEach(r => this.CurrentRegistryInfo.CurrentUserwrite(r.Key, r.Value));
+      Items.AsEnumerable().Reverse().ToList().ForEach(r => this.CurrentRegistryInfo.CurrentUserwrite(r.Key, r.Value));
     }
 
     private class Item

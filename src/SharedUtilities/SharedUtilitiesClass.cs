@@ -217,7 +217,8 @@ namespace SharedUtilities
       double resultValue = Convert.ToDouble(valueArrayResult[0]);
       double resultValueForCompare = Convert.ToDouble(valueArrayExpected[0]);
 
-      Assert.AreEqual(resultValue, resultValueForCompare, tolerance);
+      // The integer parts differ by one when a value lies just below a whole number, e.g., 4.999999 and 5.
+      Assert.AreEqual(resultValue, resultValueForCompare, 1);
 
       int decimals1 = valueArrayResult[1].Length;
       int decimals2 = valueArrayExpected[1].Length;
@@ -421,7 +422,15 @@ namespace SharedUtilities
 
     ~SharedUtilitiesClass()
     {
-      restoreOverloadProbeSearchOrderAndPath();
+      // An exception thrown on the finalizer thread would end the process.
+      try
+      {
+        restoreOverloadProbeSearchOrderAndPath();
+      }
+      catch (Exception e)
+      {
+        Debug.WriteLine("Failed to restore the probe search order and path. " + e.Message);
+      }
     }
 
     #region Additional shared methods

@@ -71,7 +71,7 @@ namespace SharedUtilities.Tests
       SmtpMessage mail = server.ReceivedEmail[0];
       StringAssert.StartsWith(mail.Headers["Subject"], "ATP - Test set: MySet (which ran on ");
       StringAssert.EndsWith(mail.Headers["Subject"], ") has Passed");
-      StringAssert.StartsWith(mail.MessageParts[0].BodyData, "Script1 automated test set has PASSED.");
+      StringAssert.StartsWith(mail.MessageParts[0].BodyData, "MySet automated test set has PASSED.");
     }
 
     [TestMethod]

@@ -40,7 +40,8 @@ namespace SharedUtilities.Tests
 
       setup.restore();
       Assert.AreEqual("ipp", File.ReadAllText(Path.Combine(folder, "Ipp.dll")));
-      Assert.IsFalse(File.Exists(Path.Combine(folder, "Interfac.dll")));
+      Assert.AreEqual("original", File.ReadAllText(Path.Combine(folder, "Interfac.dll")));
+      Assert.IsFalse(File.Exists(Path.Combine(folder, "Interfac.dllsave")));
     }
 
     [TestMethod]

@@ -98,6 +98,11 @@ namespace SharedUtilities.Tests
       Assert.ThrowsException<AssertFailedException>(() => utilities.checkFieldValue(point, ENUM_FIELD_TYPES.THEO_X, 1.6));
       Assert.ThrowsException<AssertFailedException>(() => utilities.checkMeasIjkValues(point, new[] { 0, 0, 1.0 }));
 
+      // A value just below a whole number agrees with that whole number.
+      Command nearlyWhole = GDTSharedUtilities.AddCommand(OBTYPE.FEATURE_POINT, false);
+      GDTSharedUtilities.SetPoint(nearlyWhole, "1", "2", "3", "0", "0", "1", "0.99999", "2", "3", "0", "0", "1", "1");
+      utilities.checkMeasXyzValues(nearlyWhole, new[] { 1.0, 2, 3 });
+
       utilities.checkMeasXyzValuesAfterExecution(point, new[] { 1.555556, 2, 3 });
       utilities.checkMeasIjkValues(point, new[] { 0, 0, 1.0 });
     }
