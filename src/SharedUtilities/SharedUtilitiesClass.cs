@@ -33,12 +33,12 @@ namespace SharedUtilities
       SearchSubroutineInCurrentFolderFirst = 0x0100,
     }
 
-    private SeachOrderOptions globalSearchOrder = (SeachOrderOptions)0;
+    private SeachOrderOptions globalSearchOrder = 0;
     private Boolean needsToRestoreProbePath = false;
     private string SectionName = "Option";
     private string SearchOrderEntryName = "SearchOrder";
     private string LoadProbeUserSearchDirectoryEntryName = "LoadProbeUserSearchDirectory";
-    private SeachOrderOptions saveGlobalSearchOrder = (SeachOrderOptions)0;
+    private SeachOrderOptions saveGlobalSearchOrder = 0;
     private string saveLoadProbeUserSearchDirectoryEntryName = null;
     private SeachOrderOptions probeMask = SeachOrderOptions.SearchProbeInCurrentFolder |
                                          SeachOrderOptions.SearchProbeInUserSpecifiedFolder |
@@ -99,7 +99,7 @@ namespace SharedUtilities
 
       if (theApp == null)
         return false;
-      int defValForRegistryInt = 73;
+      int defValForRegistryInt = (int)(SeachOrderOptions.SearchAlignmentInCurrentFolder | SeachOrderOptions.SearchProbeInCurrentFolder | SeachOrderOptions.SearchSubroutineInCurrentFolder);
       globalSearchOrder = (SeachOrderOptions)theApp.GetRegistryInt(this.SectionName, this.SearchOrderEntryName, defValForRegistryInt);
 
       if (!needsToRestoreProbePath)
