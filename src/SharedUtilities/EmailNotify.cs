@@ -85,7 +85,7 @@ namespace SharedUtilities
             UnitTestOutcome varTestStatus = UnitTestOutcome.Unknown;
             bool blnSendMail = false;
             string strOwnerMail = null;
-            string testStatus = Path.Combine(GetTestSetPath, GetScriptname + ".htm");
+            string testResultPath = Path.Combine(GetTestSetPath, GetScriptname + ".htm");
 
             if (!Directory.Exists(GetAutomationTestsPath))
             {
@@ -94,7 +94,7 @@ namespace SharedUtilities
 
             string configFile = Path.Combine(GetAutomationTestsPath, @"Pcdlrn\EmailSettings.xml");
 
-            string[] fullName = testStatus.Split('\\', Path.DirectorySeparatorChar, '.');
+            string[] fullName = testResultPath.Split('\\', Path.DirectorySeparatorChar, '.');
             bool blnFromTestSetLevel = false;
 
             if (!File.Exists(configFile))
@@ -123,7 +123,7 @@ namespace SharedUtilities
             Owners.Add(strOwnerMail);
 
             if ((fullName[fullName.Length - 3].Contains(GetTestSetName) && strTestSetLevel.Equals("true", StringComparison.InvariantCultureIgnoreCase))
-                && !blnFromTestSet == false)
+                && blnFromTestSet)
             {
                 varTestStatus = GetTestSetStatus;
 
