@@ -10,7 +10,6 @@ namespace SharedUtilities
     public static void changeP2X(string P2XFilePath, string CurrentDeploymentDirectory, string fileName)
     {
       List<string> infoList = ReadInfoFromFile(P2XFilePath);
-      string tempString = string.Empty;
       for (int i=0; i<infoList.Count; i++)
       {
         if(infoList[i].StartsWith("NAME", StringComparison.Ordinal))
