@@ -229,8 +229,8 @@ namespace GDTTests
             app.WriteRegistryBool(Section, Key, UseLegacyDimensions, UseLegacyDimensions);
 
             // Check the results after changing.
-            bool varible = app.GetRegistryBool(Section, Key, false);
-            Assert.AreEqual(varible, UseLegacyDimensions);
+            bool valueNow = app.GetRegistryBool(Section, Key, false);
+            Assert.AreEqual(valueNow, UseLegacyDimensions);
         }
 
         /// <summary>
@@ -260,16 +260,16 @@ namespace GDTTests
                 WriteRegistryForUseISOCalculations(useISOCalculations, useISOCalculations);
 
                 // Check the results after changing.
-                bool varible = app.GetRegistryBool(section, key, false);
-                Assert.AreEqual(varible, useISOCalculations);
+                bool valueNow = app.GetRegistryBool(section, key, false);
+                Assert.AreEqual(valueNow, useISOCalculations);
 
                 // Save the useSizeForProfileDimensions option.
                 key = "UseSizeForProfileDimensions";
                 app.WriteRegistryBool(section, key, useSizeForProfileDimensions, useSizeForProfileDimensions);
 
                 // Check the results after changing.
-                varible = app.GetRegistryBool(section, key, false);
-                Assert.AreEqual(varible, useSizeForProfileDimensions);
+                valueNow = app.GetRegistryBool(section, key, false);
+                Assert.AreEqual(valueNow, useSizeForProfileDimensions);
             }
 
             return isChangeRegisteryOptions;
